@@ -52,18 +52,11 @@ namespace KactusGateway
                     return o1;
                 }
             }
-            catch (TimeoutException)
+            catch (TimeoutException te)
             {
                 InicializaServer();
-                var o2 = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (o2 == null)
-                {
-                    return System.DBNull.Value;
-                }
-                else
-                {
-                    return o2;
-                }
+
+                throw new System.Runtime.InteropServices.COMException(te.GetType().FullName + Message);
             }
             catch (Exception e)
             {
@@ -556,18 +549,12 @@ namespace KactusGateway
 
                 return intRetDLL;
             }
-            catch (TimeoutException)
+            catch (TimeoutException te)
             {
                 // Re Init server
                 InicializaServer();
 
-                arrData = (object[])pDataIN;
-
-                intRetDLL = com.EjecutarSQL(arrData, out arrDataOUT, out pStError);
-
-                pDataOUT = arrDataOUT;
-
-                return intRetDLL;
+                throw new System.Runtime.InteropServices.COMException(te.GetType().FullName + "  " + Message);
             }
             catch (Exception e)
             {

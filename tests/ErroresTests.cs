@@ -45,8 +45,19 @@ namespace KactusGateway.Tests
                 gateway.Generic(DBNull.Value, out datos);
                 Assert.Equal("ana", ((object[])datos)[0]);
 
+                // Sin respuesta no se sabe si el servidor ya aplico los cambios: no se reenvian.
                 servidor.Reiniciar();
-                var ex = Assert.Throws<COMException>(() => gateway.Generic(DBNull.Value, out datos));
+                var ex = Assert.Throws<COMException>(() => gateway.AS_ApplyUpdates("EMPLEADOS", Servidor.Paquete("2;Luis"), 0, out recs, ref owner));
+                Assert.EndsWith(Inactividad, ex.Message);
+                Registros(gateway, out recs);
+                Assert.Equal(0, recs);
+                servidor.Reiniciar();
+                string error;
+                ex = Assert.Throws<COMException>(() => gateway.EjecutarSQL(new object[] { "SELECT * FROM EMPLEADOS" }, out datos, out error));
+                Assert.EndsWith(Inactividad, ex.Message);
+
+                servidor.Reiniciar();
+                ex = Assert.Throws<COMException>(() => gateway.Generic(DBNull.Value, out datos));
                 Assert.EndsWith(Inactividad, ex.Message);
             }
         }

@@ -12,7 +12,7 @@ namespace AppServer
         public static ServiceHost Hospedar(int puerto)
         {
             var host = new ServiceHost(typeof(KNmRAnFTServicio));
-            host.AddServiceEndpoint(typeof(IKNmRAnFTWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + puerto + "/");
+            host.AddServiceEndpoint(typeof(IKNmRAnFTWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + puerto + "/");
             host.Open();
             return host;
         }
