@@ -13,8 +13,8 @@ namespace KactusGateway
         private object g_data_in = null;
         private object g_data_out = null;
         private string g_Txterror = null;
-        private string g_valueA = null;
-        private string g_valueB = null;
+        private string g_host = null;
+        private string g_port = null;
         private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
@@ -570,7 +570,7 @@ namespace KactusGateway
         private void InicializaServer()
         {
         // Re Init server
-        Set_Appserver(g_valueA, g_valueB);
+        Set_Appserver(g_host, g_port);
 
         // Re Login
         
@@ -580,12 +580,12 @@ namespace KactusGateway
         }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
             // Save for server re initialization.
-            g_valueA = valueA;
-            g_valueB = valueB;
-            ServiceWrapper<IKNmRAnFTWCF> servicio = new ServiceWrapper<IKNmRAnFTWCF>(valueA, valueB);
+            g_host = host;
+            g_port = port;
+            ServiceWrapper<IKNmRAnFTWCF> servicio = new ServiceWrapper<IKNmRAnFTWCF>(host, port);
             com = servicio.Channel;
         }
 

@@ -6,7 +6,7 @@ namespace KactusGateway
     [ComVisible(true), Guid("6B13B897-E8F3-45FD-AEFD-9141B13CEE8C")]
     public interface IAppServerGateway
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
 
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
 
