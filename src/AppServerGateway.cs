@@ -459,9 +459,7 @@ namespace KactusGateway
             {
                 var arrData = (object[])pDataIN;
 
-                int RetDll = com.GenerarRMT(arrData);
-
-                return RetDll;
+                return com.GenerarRMT(arrData);
             }
             catch (System.ServiceModel.FaultException fex)
             {
