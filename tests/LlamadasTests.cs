@@ -4,8 +4,8 @@ namespace KactusGateway.Tests
     using Xunit;
     using static Servidor;
 
-    // Una prueba por trabajo: el gateway como lo usa su cliente COM, contra el servidor de prueba.
-    public class TrabajosTests
+    // Una prueba por llamada: el gateway como lo usa su cliente COM, contra el servidor de prueba.
+    public class LlamadasTests
     {
         private static object Aplicar(AppServerGateway gateway, string proveedor, params string[] registros)
         {
